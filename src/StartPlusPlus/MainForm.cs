@@ -16,8 +16,6 @@ using System.Web;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using System.Xml;
-using Hooks;
-using IWshRuntimeLibrary;
 using Microsoft.Win32;
 using StartPlusPlus.Properties;
 using SearchAPILib;
@@ -32,6 +30,27 @@ namespace StartPlusPlus
 	}
 
 
+
+/// <summary>
+/// The program's main window. It is never shown: it owns the pane (StartWnd) and receives the
+/// messages the pane posts to it.
+/// </summary>
+public class MainForm : Form
+{
+	/// <summary>
+	/// The Start menu's window, the parent of the pane's dialogs; zero while none is found.
+	/// </summary>
+	public static IntPtr paneHwnd = IntPtr.Zero;
+
+	private StartWnd startWnd;
+
+	public MainForm()
+	{
+		startWnd = new StartWnd();
+		// Results of the pane's searches come back on its thread through its handle.
+		startWnd.Handle.ToString();
+	}
+}
 
 internal class Utils
 {
@@ -430,6 +449,95 @@ internal class Utils
         }
 
 
+}
+
+public enum StartletType
+{
+	Normal,
+	Picture,
+	Gadget
+}
+
+public delegate void QueryFinishedCallback(DataTable table, string query);
+
+/// <summary>
+/// Runs a desktop search for pictures on its own thread and hands the results, with a thumbnail
+/// of each picture, to the callback on the thread of the window the callback belongs to.
+/// </summary>
+public class DesktopQueryThread
+{
+	private string query;
+	private string sort;
+	private QueryFinishedCallback callback;
+
+	public DesktopQueryThread(string query, string sort, QueryFinishedCallback callback)
+	{
+		this.query = query;
+		this.sort = sort;
+		this.callback = callback;
+	}
+
+	public void ThreadProc()
+	{
+		DataTable table = new DataTable();
+		try
+		{
+			CSearchManager oSearchManager = new CSearchManagerClass();
+			CSearchCatalogManager oCatManager = oSearchManager.GetCatalog("SystemIndex");
+			CSearchQueryHelper QueryHelper = oCatManager.GetQueryHelper();
+			QueryHelper.QuerySelectColumns = "System.ItemUrl,System.ItemNameDisplay";
+			QueryHelper.QuerySorting = sort;
+			string sOleDbQuery = QueryHelper.GenerateSQLFromUserQuery(query);
+			OleDbDataAdapter oAdapter = new OleDbDataAdapter(sOleDbQuery, QueryHelper.ConnectionString);
+			oAdapter.Fill(table);
+		}
+		catch (Exception)
+		{
+			// A failed search shows as no results; the query runs again at the next keystroke.
+			table = new DataTable();
+			table.Columns.Add("System.ItemUrl", typeof(string));
+			table.Columns.Add("System.ItemNameDisplay", typeof(string));
+		}
+
+		table.Columns.Add("Thumbnail", typeof(Bitmap));
+		foreach (DataRow row in table.Rows)
+		{
+			string url = row["System.ItemUrl"].ToString();
+			if (url.StartsWith("file:", StringComparison.CurrentCultureIgnoreCase))
+			{
+				try
+				{
+					row["Thumbnail"] = MakeThumbnail(url.Substring(5), 200);
+				}
+				catch (Exception)
+				{
+					// A file that is no readable picture gets no thumbnail.
+				}
+			}
+		}
+
+		((Control)callback.Target).BeginInvoke(callback, table, query);
+	}
+
+	/// <summary>
+	/// Scales the picture to fit a square of the given size, keeping its proportions.
+	/// </summary>
+	private static Bitmap MakeThumbnail(string path, int size)
+	{
+		using (Image picture = Image.FromFile(path))
+		{
+			float scale = Math.Min((float)size / picture.Width, (float)size / picture.Height);
+			int width = Math.Max(1, (int)(picture.Width * scale));
+			int height = Math.Max(1, (int)(picture.Height * scale));
+			Bitmap thumbnail = new Bitmap(size, size, PixelFormat.Format32bppArgb);
+			using (Graphics g = Graphics.FromImage(thumbnail))
+			{
+				g.InterpolationMode = InterpolationMode.HighQualityBicubic;
+				g.DrawImage(picture, (size - width) / 2, (size - height) / 2, width, height);
+			}
+			return thumbnail;
+		}
+	}
 }
 
 public class SearchAction
