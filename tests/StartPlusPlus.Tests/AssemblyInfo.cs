@@ -1,0 +1,4 @@
+using Xunit;
+
+// The tests drive Windows Forms windows, which share one display and one message filter list.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
