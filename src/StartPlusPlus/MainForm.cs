@@ -19,6 +19,7 @@ using System.Xml;
 using Microsoft.Win32;
 using StartPlusPlus.Properties;
 using SearchAPILib;
+using ShellDll;
 
 
 namespace StartPlusPlus
@@ -32,23 +33,141 @@ namespace StartPlusPlus
 
 
 /// <summary>
-/// The program's main window. It is never shown: it owns the pane (StartWnd) and receives the
-/// messages the pane posts to it.
+/// The program's main window. It is never shown: it watches the keys typed in the Start menu's
+/// search box and shows the pane (StartWnd) for the alias typed there.
 /// </summary>
 public class MainForm : Form
 {
+	private const int WM_KEYDOWN = 0x0100;
+	private const int WM_KEYUP = 0x0101;
+
 	/// <summary>
 	/// The Start menu's window, the parent of the pane's dialogs; zero while none is found.
 	/// </summary>
 	public static IntPtr paneHwnd = IntPtr.Zero;
 
+	private IntPtr searchBoxHwnd = IntPtr.Zero;
 	private StartWnd startWnd;
+	private StartShortcutCollection simpleCommands = new StartShortcutCollection();
+	private SearchActionCollection searchActions = new SearchActionCollection();
+	private StartGadgetCollection startGadgets = new StartGadgetCollection();
+	private IntPtr hookHandleKeyboard = IntPtr.Zero;
+	private ShellAPI.HookProc keyboardHookDelegate;
 
 	public MainForm()
 	{
+		if (File.Exists(Utils.SettingsDirectory + Utils.SimpleCommandsFileName))
+			simpleCommands.FromXml(Utils.SettingsDirectory + Utils.SimpleCommandsFileName);
+		if (File.Exists(Utils.SettingsDirectory + Utils.SearchActionsFileName))
+			searchActions.FromXml(Utils.SettingsDirectory + Utils.SearchActionsFileName);
+		if (File.Exists(Utils.SettingsDirectory + Utils.StartGadgetsFileName))
+			startGadgets.FromXml(Utils.SettingsDirectory + Utils.StartGadgetsFileName);
+
+		paneHwnd = ShellAPI.FindWindow("DV2ControlHost", null);
+		if (paneHwnd != IntPtr.Zero)
+			searchBoxHwnd = ShellAPI.FindWindowEx(paneHwnd, IntPtr.Zero, "Edit", null);
+
 		startWnd = new StartWnd();
 		// Results of the pane's searches come back on its thread through its handle.
 		startWnd.Handle.ToString();
+
+		// Held in a field for the same reason as StartWnd's mouse hook delegate.
+		keyboardHookDelegate = new ShellAPI.HookProc(this.KeyboardHookProc);
+		using (Process curProcess = Process.GetCurrentProcess())
+		using (ProcessModule curModule = curProcess.MainModule)
+		{
+			hookHandleKeyboard = ShellAPI.SetWindowsHookEx(ShellAPI.HookType.WH_KEYBOARD_LL, keyboardHookDelegate, ShellAPI.GetModuleHandle(curModule.ModuleName), 0);
+		}
+	}
+
+	/// <summary>
+	/// While the Start menu is in front, Enter and the paging keys go to the visible pane and no
+	/// further; any other key updates the pane once it has reached the search box.
+	/// </summary>
+	private int KeyboardHookProc(int nCode, IntPtr wParam, IntPtr lParam)
+	{
+		if (nCode >= 0 && paneHwnd != IntPtr.Zero && ShellAPI.GetForegroundWindow() == paneHwnd)
+		{
+			ShellAPI.KBDLLHOOKSTRUCT keyInfo = (ShellAPI.KBDLLHOOKSTRUCT)Marshal.PtrToStructure(lParam, typeof(ShellAPI.KBDLLHOOKSTRUCT));
+			Keys key = (Keys)keyInfo.vkCode;
+			if (key == Keys.Enter || key == Keys.Up || key == Keys.Down || key == Keys.PageUp || key == Keys.PageDown)
+			{
+				if (startWnd.Visible)
+				{
+					if (wParam == (IntPtr)WM_KEYDOWN)
+					{
+						if (key == Keys.Enter)
+							startWnd.Execute();
+						else
+							startWnd.SendKey(key);
+					}
+					return 1;
+				}
+			}
+			// Under Mono, SendKeys (the Escapes of StartWnd.Execute) sends key-ups that name no key.
+			else if (wParam == (IntPtr)WM_KEYUP && keyInfo.vkCode != 0)
+			{
+				UpdatePane();
+			}
+		}
+		return ShellAPI.CallNextHookEx(hookHandleKeyboard, nCode, wParam, lParam);
+	}
+
+	/// <summary>
+	/// Shows the pane for the alias that the search box's text starts with, or hides it.
+	/// </summary>
+	private void UpdatePane()
+	{
+		StringBuilder sb = new StringBuilder(1024);
+		ShellAPI.GetWindowText(searchBoxHwnd, sb, sb.Capacity);
+		string text = sb.ToString();
+		string alias = text.Split(' ')[0];
+
+		StartGadget gadget = startGadgets.HasShortcut(alias);
+		StartShortcut shortcut = simpleCommands.HasShortcut(alias);
+		SearchAction action = searchActions.HasShortcut(alias);
+		bool picture = alias.Equals("pic", StringComparison.CurrentCultureIgnoreCase);
+		if (gadget == null && !picture && shortcut == null && action == null)
+		{
+			startWnd.Hide();
+			return;
+		}
+
+		ShellAPI.RECT rect;
+		ShellAPI.GetWindowRect(paneHwnd, out rect);
+		startWnd.Invoke(new StartWnd.SetupWindowDelegate(startWnd.SetupWindow),
+			new Size(startWnd.Width, rect.Bottom - rect.Top), new Point(rect.Right, rect.Top), this);
+		if (gadget != null)
+			startWnd.Invoke(new StartWnd.SetGadgetDelegate(startWnd.SetGadget), gadget, gadget.Shortcut, text);
+		else if (picture)
+			startWnd.Invoke(new StartWnd.SetQueryDelegate(startWnd.SetShortcut), alias, alias, text);
+		else if (shortcut != null)
+			startWnd.Invoke(new StartWnd.SetQueryDelegate(startWnd.SetShortcut), shortcut.Command, shortcut.Shortcut, text);
+		else
+			startWnd.Invoke(new StartWnd.SetQueryDelegate(startWnd.SetShortcut), action.Query, action.Shortcut, text);
+
+		if (!startWnd.Visible)
+		{
+			startWnd.Show();
+			// Showing the pane must not take the keyboard from the search box.
+			ShellAPI.SetForegroundWindow(paneHwnd);
+		}
+	}
+
+	protected override void Dispose(bool disposing)
+	{
+		ShellAPI.UnhookWindowsHookEx(hookHandleKeyboard);
+		if (disposing)
+			startWnd.Dispose();
+		base.Dispose(disposing);
+	}
+
+	protected override void WndProc(ref Message m)
+	{
+		// A click in a gadget has ended: the search box takes the keyboard back.
+		if (m.Msg == Program.wmStartMenuChanged)
+			ShellAPI.SetForegroundWindow(paneHwnd);
+		base.WndProc(ref m);
 	}
 }
 
