@@ -289,6 +289,7 @@ namespace StartPlusPlus
 
                 // Load new URL.  If data to post, encode and post it.
                 DoNavigate(gadget.OnActivate, gadget.OnActivatePostData, text);
+                webBrowser1.ObjectForScripting = new GadgetScriptObject();
 
                 // Queuing rather than navigating lets the activation page start first; the timer
                 // only hands over the query URL once the browser is no longer busy.

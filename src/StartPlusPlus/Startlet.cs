@@ -66,9 +66,10 @@ namespace StartPlusPlus
 
                 while (xr.Read())
                 {
-                    if (xr.Name == "StartShortcutCollection") { this.SimpleCommands.FromXml(xr); }
-                   if(xr.Name=="SearchActionCollection"){ this.SearchActions.FromXml(xr); }
-                    if(xr.Name=="StartGadgetCollection"){  this.StartGadgets.FromXml(xr); }
+                    // Each collection reads its own element only, so that the ones after it are still read.
+                    if (xr.Name == "StartShortcutCollection") { this.SimpleCommands.FromXml(new System.Xml.XmlTextReader(new System.IO.StringReader(xr.ReadOuterXml()))); }
+                   if(xr.Name=="SearchActionCollection"){ this.SearchActions.FromXml(new System.Xml.XmlTextReader(new System.IO.StringReader(xr.ReadOuterXml()))); }
+                    if(xr.Name=="StartGadgetCollection"){  this.StartGadgets.FromXml(new System.Xml.XmlTextReader(new System.IO.StringReader(xr.ReadOuterXml()))); }
                 }
 
                 xr.Close();
