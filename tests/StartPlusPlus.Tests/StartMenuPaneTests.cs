@@ -15,20 +15,16 @@ namespace StartPlusPlus.Tests
     /// </summary>
     public class StartMenuPaneTests : IDisposable
     {
-        private string settingsHome = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        private SettingsFolder settings = new SettingsFolder();
         private string output;
         private StartMenuForm menu;
         private MainForm mainForm;
 
         public StartMenuPaneTests()
         {
-            Directory.CreateDirectory(Path.Combine(settingsHome, "Start++"));
-            output = Path.Combine(settingsHome, "out.txt");
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", settingsHome);
-            File.WriteAllText(Utils.SettingsDirectory + Utils.SimpleCommandsFileName,
-                "<StartShortcutCollection><StartShortcut Shortcut=\"t\" Command=\"/bin/sh\" " +
-                "Arguments=\"-c &quot;echo %* &gt; " + output + "&quot;\" RunElevated=\"false\" /></StartShortcutCollection>");
-            File.WriteAllText(Utils.SettingsDirectory + Utils.StartGadgetsFileName,
+            settings.Write(Utils.SimpleCommandsFileName,
+                "<StartShortcutCollection>" + settings.CommandWriting("t", "%*", out output) + "</StartShortcutCollection>");
+            settings.Write(Utils.StartGadgetsFileName,
                 "<StartGadgetCollection><StartGadget Shortcut=\"w\" Name=\"Wiki\" OnActivate=\"\" OnQueryChanged=\"\" " +
                 "OnSubmit=\"http://localhost/?q=%*\" OnArrowUp=\"\" OnArrowDown=\"\" /></StartGadgetCollection>");
 
@@ -55,8 +51,7 @@ namespace StartPlusPlus.Tests
         {
             mainForm.Dispose();
             menu.Dispose();
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
-            Directory.Delete(settingsHome, true);
+            settings.Dispose();
         }
 
         private static void Xdotool(string arguments)
@@ -80,11 +75,7 @@ namespace StartPlusPlus.Tests
         private string RunAndReadOutput()
         {
             Xdotool("key Return");
-            DateTime until = DateTime.Now.AddSeconds(10);
-            while (!File.Exists(output) && DateTime.Now < until)
-                Thread.Sleep(20);
-            Thread.Sleep(200);
-            return File.ReadAllText(output).Trim();
+            return SettingsFolder.WaitForOutput(output);
         }
 
         [Fact]
