@@ -68,7 +68,8 @@ public class MainForm : Form
 			searchBoxHwnd = ShellAPI.FindWindowEx(paneHwnd, IntPtr.Zero, "Edit", null);
 
 		startWnd = new StartWnd();
-		// Results of the pane's searches come back on its thread through its handle.
+		// Reading the handle creates it: the pane's search results come back through it, even
+		// before the pane is first shown.
 		startWnd.Handle.ToString();
 
 		// Held in a field for the same reason as StartWnd's mouse hook delegate.
