@@ -54,6 +54,15 @@ namespace StartPlusPlus
 
         }
 
+        /// <summary>
+        /// A reader over the element the reader stands on, which moves past it: a collection reads
+        /// to the end of its reader, so given its own element only, the ones after it are still read.
+        /// </summary>
+        private static System.Xml.XmlTextReader OwnElement(System.Xml.XmlTextReader xr)
+        {
+            return new System.Xml.XmlTextReader(new System.IO.StringReader(xr.ReadOuterXml()));
+        }
+
         public void FromXml(string path)
         {
             System.Xml.XmlTextReader xr = new System.Xml.XmlTextReader(path);
@@ -66,10 +75,9 @@ namespace StartPlusPlus
 
                 while (xr.Read())
                 {
-                    // Each collection reads its own element only, so that the ones after it are still read.
-                    if (xr.Name == "StartShortcutCollection") { this.SimpleCommands.FromXml(new System.Xml.XmlTextReader(new System.IO.StringReader(xr.ReadOuterXml()))); }
-                   if(xr.Name=="SearchActionCollection"){ this.SearchActions.FromXml(new System.Xml.XmlTextReader(new System.IO.StringReader(xr.ReadOuterXml()))); }
-                    if(xr.Name=="StartGadgetCollection"){  this.StartGadgets.FromXml(new System.Xml.XmlTextReader(new System.IO.StringReader(xr.ReadOuterXml()))); }
+                    if (xr.Name == "StartShortcutCollection") { this.SimpleCommands.FromXml(OwnElement(xr)); }
+                   if(xr.Name=="SearchActionCollection"){ this.SearchActions.FromXml(OwnElement(xr)); }
+                    if(xr.Name=="StartGadgetCollection"){  this.StartGadgets.FromXml(OwnElement(xr)); }
                 }
 
                 xr.Close();
