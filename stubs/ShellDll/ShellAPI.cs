@@ -18,6 +18,8 @@ namespace ShellDll
         public const int VK_CONTROL = 0x11;
 
         private const int WM_KEYDOWN = 0x0100;
+        private const int WM_KEYUP = 0x0101;
+        private const int WM_SYSKEYDOWN = 0x0104;
         private const int WM_SYSKEYUP = 0x0105;
         private const int WM_MOUSEFIRST = 0x0200;
         private const int WM_MOUSELAST = 0x020E;
@@ -76,7 +78,8 @@ namespace ShellDll
                 foreach (Hook hook in hooks.ToArray())
                 {
                     object info = null;
-                    if (hook.Type == HookType.WH_KEYBOARD_LL && m.Msg >= WM_KEYDOWN && m.Msg <= WM_SYSKEYUP)
+                    if (hook.Type == HookType.WH_KEYBOARD_LL &&
+                        (m.Msg == WM_KEYDOWN || m.Msg == WM_KEYUP || m.Msg == WM_SYSKEYDOWN || m.Msg == WM_SYSKEYUP))
                     {
                         KBDLLHOOKSTRUCT keyInfo = new KBDLLHOOKSTRUCT();
                         keyInfo.vkCode = (int)((long)m.WParam & 0xFFFF);
@@ -244,8 +247,13 @@ namespace ShellDll
             if (form == null) return false;
             form.BeginInvoke(new MethodInvoker(delegate
             {
+                // An edit control keeps its caret and selection, as on Windows.
+                TextBoxBase box = form.ActiveControl as TextBoxBase;
+                int start = (box == null) ? 0 : box.SelectionStart;
+                int length = (box == null) ? 0 : box.SelectionLength;
                 form.Activate();
                 if (form.ActiveControl != null) form.ActiveControl.Focus();
+                if (box != null) box.Select(start, length);
             }));
             return true;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using StartMenu;
@@ -108,6 +109,28 @@ namespace StartPlusPlus.Tests
             Xdotool("type --delay 20 \"T upper case\"");
             Assert.NotNull(Pane);
             Assert.Equal("upper case", RunAndReadOutput());
+        }
+
+        [Fact]
+        public void BoxKeepsEveryTypedCharacterAndItsCaretAfterAGadgetsPane()
+        {
+            mainForm.Dispose();
+            settings.Write(Utils.SimpleCommandsFileName,
+                "<StartShortcutCollection>" + settings.CommandWriting("t", "%1", out output) + "</StartShortcutCollection>");
+            mainForm = new MainForm();
+
+            // Quotes are characters, not keys: they reach the box and group the words.
+            Xdotool("type --delay 20 't \"big dog\" x'");
+            Assert.Equal("big dog", RunAndReadOutput());
+
+            // The box comes back to the front with nothing selected, so the alias is typed whole.
+            File.Delete(output);
+            Xdotool("key Escape");
+            Xdotool("type --delay 20 w");
+            Assert.NotNull(Pane);
+            Xdotool("key Escape");
+            Xdotool("type --delay 20 \"t cat\"");
+            Assert.Equal("cat", RunAndReadOutput());
         }
     }
 }
