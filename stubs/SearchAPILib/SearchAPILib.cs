@@ -1,7 +1,6 @@
 // Stand-in for SearchAPILib, the COM interop library of Windows Search, which exists only on
 // Windows. It builds the catalog's SQL from the query helper's settings and the user's words as
-// the real helper does; running that SQL needs the Windows Search OLE DB provider, which is not
-// stood in for.
+// the real helper does; OleDbDataAdapter.cs beside it runs that SQL.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -57,13 +56,20 @@ namespace SearchAPILib
         /// <summary>
         /// Each word of the user's query is a condition, all of which must hold: "kind:x" and
         /// "ext:x" test the item's kind and file extension, any other word is looked for in the
-        /// item's text, and a leading '-' negates the word. Double-quoted runs are one word.
+        /// item's text, and a leading '-' negates the word. Double-quoted runs are one word. OR
+        /// between two words makes one condition that holds when either does.
         /// </summary>
         public string GenerateSQLFromUserQuery(string pszQuery)
         {
             List<string> conditions = new List<string>();
+            bool or = false;
             foreach (string term in SplitTerms(pszQuery))
             {
+                if (term == "OR" && conditions.Count > 0)
+                {
+                    or = true;
+                    continue;
+                }
                 bool negate = term.StartsWith("-") && term.Length > 1;
                 string word = negate ? term.Substring(1) : term;
                 string condition;
@@ -73,7 +79,12 @@ namespace SearchAPILib
                     condition = "System.FileExtension = '." + Quote(word.Substring(4).TrimStart('.')) + "'";
                 else
                     condition = "CONTAINS(*, '\"" + Quote(word.Replace("\"", "")) + "\"')";
-                conditions.Add(negate ? "NOT " + condition : condition);
+                if (negate) condition = "NOT " + condition;
+                if (or)
+                    conditions[conditions.Count - 1] = "(" + conditions[conditions.Count - 1] + " OR " + condition + ")";
+                else
+                    conditions.Add(condition);
+                or = false;
             }
 
             StringBuilder sql = new StringBuilder("SELECT ");
