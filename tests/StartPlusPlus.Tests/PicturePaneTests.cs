@@ -13,21 +13,28 @@ namespace StartPlusPlus.Tests
         [Fact]
         public void PictureSearchShowsOnePictureAtATimeAndArrowsStepAndWrap()
         {
+            using (SettingsFolder home = new SettingsFolder())
             using (StartWnd wnd = new StartWnd())
             {
+                home.AddFile("beach 2025.jpg", 300);
+                home.AddFile("Beach party.png", 2);
+                home.AddFile("forest.jpg", 1);
+                home.AddFile(".cache/beach.jpg", 1);
                 // MainForm creates the pane's handle, through which search results come back.
                 wnd.Handle.ToString();
                 Control status = wnd.Controls.Find("label2", true)[0];
 
-                // Desktop searches fail here (no Windows Search): the pane shows no results.
+                // The pictures named with the word, newest first; none from a hidden folder. The
+                // status shows its designer text until the search is back.
                 wnd.SetShortcut("pic", "pic", "pic beach");
                 DateTime until = DateTime.Now.AddSeconds(20);
-                while (status.Text != "No results." && DateTime.Now < until)
+                while (status.Text == "label2" && DateTime.Now < until)
                 {
                     Application.DoEvents();
                     Thread.Sleep(10);
                 }
-                Assert.Equal("No results.", status.Text);
+                Assert.Equal("Image 1 of 2", status.Text);
+                Assert.Equal("Beach party.png", wnd.listView1.Items[0].Text);
 
                 DataTable table = new DataTable();
                 table.Columns.Add("System.ItemUrl", typeof(string));

@@ -4,16 +4,32 @@ using System.IO;
 namespace StartPlusPlus.Tests
 {
     /// <summary>
-    /// A temporary settings folder that Utils.SettingsDirectory points into while it lives.
+    /// A temporary home folder, searched by the desktop searches, that holds the settings folder
+    /// Utils.SettingsDirectory points into while it lives.
     /// </summary>
     internal sealed class SettingsFolder : IDisposable
     {
         public readonly string Home = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        private readonly string oldHome = Environment.GetEnvironmentVariable("HOME");
 
         public SettingsFolder()
         {
             Directory.CreateDirectory(Path.Combine(Home, "Start++"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
+            Environment.SetEnvironmentVariable("HOME", Home);
+        }
+
+        /// <summary>
+        /// Writes an empty file into the home folder, last written the given number of days ago,
+        /// and returns its path.
+        /// </summary>
+        public string AddFile(string name, int daysOld)
+        {
+            string path = Path.Combine(Home, name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, "");
+            File.SetLastWriteTime(path, DateTime.Now.AddDays(-daysOld));
+            return path;
         }
 
         /// <summary>
@@ -50,6 +66,7 @@ namespace StartPlusPlus.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+            Environment.SetEnvironmentVariable("HOME", oldHome);
             Directory.Delete(Home, true);
         }
     }
