@@ -41,14 +41,16 @@ namespace StartPlusPlus.Tests
         }
 
         /// <summary>
-        /// A simple command that writes the given shell words, with their placeholders filled,
-        /// to the returned file.
+        /// Writes the simple commands file with one command that writes the given shell words, with
+        /// their placeholders filled, to the returned file.
         /// </summary>
-        public string CommandWriting(string shortcut, string words, out string output)
+        public string WriteCommand(string shortcut, string words)
         {
-            output = Path.Combine(Home, shortcut + ".txt");
-            return "<StartShortcut Shortcut=\"" + shortcut + "\" Command=\"/bin/sh\" Arguments=\"-c &quot;echo " +
-                words + " &gt; " + output + "&quot;\" RunElevated=\"false\" />";
+            string output = Path.Combine(Home, shortcut + ".txt");
+            Write(Utils.SimpleCommandsFileName, "<StartShortcutCollection><StartShortcut Shortcut=\"" + shortcut +
+                "\" Command=\"/bin/sh\" Arguments=\"-c &quot;echo " + words + " &gt; " + output +
+                "&quot;\" RunElevated=\"false\" /></StartShortcutCollection>");
+            return output;
         }
 
         /// <summary>

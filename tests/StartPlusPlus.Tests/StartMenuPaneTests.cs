@@ -22,8 +22,7 @@ namespace StartPlusPlus.Tests
 
         public StartMenuPaneTests()
         {
-            settings.Write(Utils.SimpleCommandsFileName,
-                "<StartShortcutCollection>" + settings.CommandWriting("t", "%*", out output) + "</StartShortcutCollection>");
+            output = settings.WriteCommand("t", "%*");
             settings.Write(Utils.StartGadgetsFileName,
                 "<StartGadgetCollection><StartGadget Shortcut=\"w\" Name=\"Wiki\" OnActivate=\"\" OnQueryChanged=\"\" " +
                 "OnSubmit=\"http://localhost/?q=%*\" OnArrowUp=\"\" OnArrowDown=\"\" /></StartGadgetCollection>");
@@ -115,8 +114,7 @@ namespace StartPlusPlus.Tests
         public void BoxKeepsEveryTypedCharacterAndItsCaretAfterAGadgetsPane()
         {
             mainForm.Dispose();
-            settings.Write(Utils.SimpleCommandsFileName,
-                "<StartShortcutCollection>" + settings.CommandWriting("t", "%1", out output) + "</StartShortcutCollection>");
+            output = settings.WriteCommand("t", "%1");
             mainForm = new MainForm();
 
             // Quotes are characters, not keys: they reach the box and group the words.

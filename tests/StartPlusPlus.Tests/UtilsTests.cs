@@ -34,9 +34,7 @@ namespace StartPlusPlus.Tests
         {
             using (SettingsFolder settings = new SettingsFolder())
             {
-                string output;
-                settings.Write(Utils.SimpleCommandsFileName, "<StartShortcutCollection>" +
-                    settings.CommandWriting("c", "%* / %2 / %>1 / %+", out output) + "</StartShortcutCollection>");
+                string output = settings.WriteCommand("c", "%* / %2 / %>1 / %+");
 
                 Assert.True(Utils.RunSimpleCommand("c", new[] { "", "a", "b c" }, false, IntPtr.Zero));
                 Assert.Equal("a b c / b c / b c / a+%22b+c%22", SettingsFolder.WaitForOutput(output));
@@ -49,15 +47,40 @@ namespace StartPlusPlus.Tests
         {
             using (SettingsFolder settings = new SettingsFolder())
             {
-                string output;
-                settings.Write(Utils.SimpleCommandsFileName, "<StartShortcutCollection>" +
-                    settings.CommandWriting("s", "%*", out output) + "</StartShortcutCollection>");
+                string output = settings.WriteCommand("s", "%*");
                 // An action of no known type does nothing, so no search (and no error) follows.
                 settings.Write(Utils.SearchActionsFileName, "<SearchActionCollection>" +
                     "<SearchAction Shortcut=\"s\" Query=\"%*\" Type=\"\" Count=\"0\" SortBy=\"Rank\" /></SearchActionCollection>");
 
                 Assert.True(Utils.DoAlias("s", new[] { "", "found" }, false, IntPtr.Zero));
                 Assert.Equal("found", SettingsFolder.WaitForOutput(output));
+            }
+        }
+
+        [Fact]
+        public void StartedFromAnAliasShortcutTheProgramRunsThatAliasAndEnds()
+        {
+            using (SettingsFolder settings = new SettingsFolder())
+            {
+                string output = settings.WriteCommand("t", "%*");
+                string shortcut = settings.AddFile("Start++/LNKs/t.lnk", 0);
+
+                string directory = AppDomain.CurrentDomain.BaseDirectory;
+                System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("mono",
+                    "\"" + Path.Combine(directory, "StartPlusPlus.exe") + "\" hello world");
+                start.UseShellExecute = false;
+                // kernel32's stand-in hands on the shortcut's path, as Windows does for a shortcut.
+                start.EnvironmentVariables["STARTUPINFO_TITLE"] = shortcut;
+                start.EnvironmentVariables["LD_PRELOAD"] =
+                    Path.GetFullPath(Path.Combine(directory, "../../../../../stubs/kernel32/libkernel32.so"));
+                using (System.Diagnostics.Process program = System.Diagnostics.Process.Start(start))
+                {
+                    bool ended = program.WaitForExit(30000);
+                    if (!ended)
+                        program.Kill();
+                    Assert.True(ended);
+                }
+                Assert.Equal("hello world", SettingsFolder.WaitForOutput(output));
             }
         }
     }
