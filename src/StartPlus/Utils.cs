@@ -301,8 +301,9 @@ namespace StartPlus
             for (int index = 0; index < args.Length; index++)
             {
                 // On the last character, an open quoted token drops that character, which is taken
-                // as the closing quote. An unquoted token keeps it.
-                if (index == args.Length - 1 && index > start)
+                // as the closing quote. An unquoted token keeps it, even a one-character one; a
+                // final space or lone opening quote is left to the branches below.
+                if (index == args.Length - 1 && (inside ? index > start : args[index] != ' ' && (index > start || args[index] != '"')))
                 {
                     if (inside)
                     {

@@ -499,10 +499,10 @@ internal class Utils
 		int i = 0;
 		for (int j = 0; j<args.Length; j++)
 		{
-			// The last character is always handled here, before the quote and space checks. An
-			// open quoted run ends at it with that character dropped, and an unquoted tail is
-			// taken whole from i.
-			if (j == args.Length-1 && j >= i)
+			// The last character is handled here, before the quote and space checks, unless it is a
+			// space outside quotes. An open quoted run ends at it with that character dropped, and
+			// an unquoted tail is taken whole from i.
+			if (j == args.Length-1 && j >= i && (quoted || args[j] != ' '))
 			{
 				if (quoted)
 				{

@@ -14,6 +14,9 @@ namespace StartPlusPlus.Tests
             Assert.Equal(new[] { "", "a", "b c", "d" }, Utils.BuildArgArray("a \"b c\" d"));
             Assert.Equal(new[] { "" }, Utils.BuildArgArray(""));
             Assert.Equal(new[] { "", "ab", "c" }, Utils.BuildArgArray("ab c"));
+            Assert.Equal(new[] { "", "a", "b" }, Utils.BuildArgArray("a b "));
+            Assert.Equal(new[] { "", "ab", "c" }, StartPlus.Utils.BuildArgArray("ab c"));
+            Assert.Equal(new[] { "", "a", "b" }, StartPlus.Utils.BuildArgArray("a b "));
         }
 
         [Fact]
