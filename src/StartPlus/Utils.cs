@@ -122,7 +122,8 @@ namespace StartPlus
                     String commandArguments = com.Arguments.Replace("%*", arguments);
 
 
-                    for (index = 1; index < args.Length; index++)
+                    // Counting down replaces %10 before %1 can take its first two characters.
+                    for (index = args.Length - 1; index >= 1; index--)
                     {
 
                         if (command.Contains("%" + index.ToString()))
@@ -258,7 +259,8 @@ namespace StartPlus
 
 
 
-                    for (index = 1; index < args.Length; index++)
+                    // Counting down replaces %10 before %1 can take its first two characters.
+                    for (index = args.Length - 1; index >= 1; index--)
                     {
 
                         if (query.Contains("%" + index.ToString()))

@@ -270,7 +270,8 @@ internal class Utils
 			{
 				string command = ss.Command.Replace("%*", allArgs);
 				string arguments = ss.Arguments.Replace("%*", allArgs);
-				for (int i = 1; i < args.Length; i++)
+				// Counting down replaces %10 before %1 can take its first two characters.
+				for (int i = args.Length - 1; i >= 1; i--)
 				{
 					if (command.Contains('%' + i.ToString()))
 					{
@@ -376,7 +377,8 @@ internal class Utils
 			url = url.Replace("%*", allArgs);
 		}
 	
-		for (int j = 1; j < args.Length; j++)
+		// Counting down replaces %10 before %1 can take its first two characters.
+		for (int j = args.Length - 1; j >= 1; j--)
 		{
 			if (url.Contains('%' + j.ToString()))
 			{
@@ -464,7 +466,8 @@ internal class Utils
 				}
 				query = query.Replace("%OR%", allTerms.ToString().Trim());
 
-				for (int i = 1; i < args.Length; i++)
+				// Counting down replaces %10 before %1 can take its first two characters.
+				for (int i = args.Length - 1; i >= 1; i--)
 				{
 					if (query.Contains('%' + i.ToString()))
 					{
