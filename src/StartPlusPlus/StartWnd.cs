@@ -848,11 +848,13 @@ namespace StartPlusPlus
             {
                 // Post data, the header is standard when dealing with POSTs
                 headers += "Content-Type: application/x-www-form-urlencoded\r\n";
-                // The account placeholders are replaced before FillUrl fills in the user text.
-                postData = postData.Replace("{username}", currentGadget.UserName);
-                postData = postData.Replace("{password}", currentGadget.Password);
+                // FillUrl fills in the user text first, so it leaves the account values alone; they
+                // are URL-encoded to stay within their own fields.
+                postData = Utils.FillUrl(postData, text, false);
+                postData = postData.Replace("{username}", System.Web.HttpUtility.UrlEncode(currentGadget.UserName));
+                postData = postData.Replace("{password}", System.Web.HttpUtility.UrlEncode(currentGadget.Password));
                 // ASCII encoding turns any character outside ASCII into '?'.
-                arrUrlEncodedPostData = Encoding.ASCII.GetBytes(Utils.FillUrl(postData, text, false));
+                arrUrlEncodedPostData = Encoding.ASCII.GetBytes(postData);
                 webBrowser1.Navigate(url, null, arrUrlEncodedPostData, headers);
             }
             else
