@@ -166,9 +166,9 @@ namespace StartPlusPlus
         {
             if (key == Keys.Up)
             {
-                // Any nonzero key state counts, so either the down-now bit or the
-                // pressed-since-last-check bit selects scrolling.
-                if ((sType == StartletType.Gadget) && (ShellAPI.GetAsyncKeyState(ShellAPI.VK_CONTROL) != 0))
+                // Only the down-now bit (0x8000) selects scrolling; the pressed-since-last-check
+                // bit does not.
+                if ((sType == StartletType.Gadget) && ((ShellAPI.GetAsyncKeyState(ShellAPI.VK_CONTROL) & 0x8000) != 0))
                 {
                     // Control + up, scroll page up.
                     if (webBrowser1.Visible && !webBrowser1.IsBusy &&
@@ -199,7 +199,7 @@ namespace StartPlusPlus
 
             if (key == Keys.Down)
             {
-                if ((sType == StartletType.Gadget) && (ShellAPI.GetAsyncKeyState(ShellAPI.VK_CONTROL) != 0))
+                if ((sType == StartletType.Gadget) && ((ShellAPI.GetAsyncKeyState(ShellAPI.VK_CONTROL) & 0x8000) != 0))
                 {
                     // Control + down, scroll page down.
                     if (webBrowser1.Visible && !webBrowser1.IsBusy &&
