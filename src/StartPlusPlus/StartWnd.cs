@@ -780,8 +780,7 @@ namespace StartPlusPlus
                     {
                         //If the query string starts with a SetElement command, break it apart and set the appropriate
                         //HTML form element.
-                        url = url.Substring(11);
-                        String[] queryPairs = url.Split(',');
+                        String[] queryPairs = url.Substring(11).Split(',');
                         if (queryPairs.Length > 1)
                         {
                             HtmlElement element = webBrowser1.Document.GetElementById(queryPairs[0]);
@@ -801,6 +800,10 @@ namespace StartPlusPlus
                 }
                 catch (Exception)
                 {
+                    // A step that fails, such as a SetElement before the page's document is there,
+                    // is queued again unless a newer one has taken its place.
+                    if (queuedUrl == null)
+                        DoQueueNavigate(url);
                 }
             }
         }
