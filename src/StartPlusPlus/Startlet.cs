@@ -85,6 +85,7 @@ namespace StartPlusPlus
             catch (Exception)
             {
                 xr.Close();
+                throw;
             }
 
         }
