@@ -110,7 +110,7 @@ namespace StartPlusPlus
             this.pictureBox1.Size = new System.Drawing.Size(20, 20);
             this.pictureBox1.TabIndex = 11;
             this.pictureBox1.TabStop = false;
-            this.pictureBox1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.linkLabel1_MouseDown);
+            this.pictureBox1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseDown);
             // 
             // btnLast
             // 
@@ -121,7 +121,7 @@ namespace StartPlusPlus
             this.btnLast.Size = new System.Drawing.Size(47, 23);
             this.btnLast.TabIndex = 9;
             this.btnLast.UseVisualStyleBackColor = true;
-            this.btnLast.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseDown);
+            this.btnLast.MouseDown += new System.Windows.Forms.MouseEventHandler(this.btnLast_MouseDown);
             // 
             // btnNext
             // 
@@ -132,7 +132,7 @@ namespace StartPlusPlus
             this.btnNext.Size = new System.Drawing.Size(47, 23);
             this.btnNext.TabIndex = 8;
             this.btnNext.UseVisualStyleBackColor = true;
-            this.btnNext.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pictureBox2_MouseDown);
+            this.btnNext.MouseDown += new System.Windows.Forms.MouseEventHandler(this.btnNext_MouseDown);
             // 
             // pictureBox3
             // 

@@ -709,9 +709,9 @@ namespace StartPlusPlus
         }
 
         /// <summary>
-        /// This handler is wired to pictureBox1, the clear-button image.
+        /// pictureBox1 is the clear-button image.
         /// </summary>
-        private void linkLabel1_MouseDown(object sender, MouseEventArgs e)
+        private void pictureBox1_MouseDown(object sender, MouseEventArgs e)
         {
             this.Hide();
         }
@@ -721,18 +721,12 @@ namespace StartPlusPlus
             ShellAPI.SetWindowTheme(listView1.Handle, "explorer", null);
         }
 
-        /// <summary>
-        /// This handler is wired to btnNext.
-        /// </summary>
-        private void pictureBox2_MouseDown(object sender, MouseEventArgs e)
+        private void btnNext_MouseDown(object sender, MouseEventArgs e)
         {
             NextPicture();
         }
 
-        /// <summary>
-        /// This handler is wired to btnLast.
-        /// </summary>
-        private void pictureBox1_MouseDown(object sender, MouseEventArgs e)
+        private void btnLast_MouseDown(object sender, MouseEventArgs e)
         {
             LastPicture();
         }
