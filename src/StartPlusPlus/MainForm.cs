@@ -141,11 +141,11 @@ public class MainForm : Form
 		if (gadget != null)
 			startWnd.Invoke(new StartWnd.SetGadgetDelegate(startWnd.SetGadget), gadget, gadget.Shortcut, text);
 		else if (picture)
-			startWnd.Invoke(new StartWnd.SetQueryDelegate(startWnd.SetShortcut), alias, alias, text);
+			startWnd.Invoke(new StartWnd.SetShortcutDelegate(startWnd.SetShortcut), alias, alias, text);
 		else if (shortcut != null)
-			startWnd.Invoke(new StartWnd.SetQueryDelegate(startWnd.SetShortcut), shortcut.Command, shortcut.Shortcut, text);
+			startWnd.Invoke(new StartWnd.SetShortcutDelegate(startWnd.SetShortcut), shortcut.Command, shortcut.Shortcut, text);
 		else
-			startWnd.Invoke(new StartWnd.SetQueryDelegate(startWnd.SetShortcut), action.Query, action.Shortcut, text);
+			startWnd.Invoke(new StartWnd.SetShortcutDelegate(startWnd.SetShortcut), action.Query, action.Shortcut, text);
 
 		if (!startWnd.Visible)
 		{

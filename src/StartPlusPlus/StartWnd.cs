@@ -911,7 +911,7 @@ namespace StartPlusPlus
 
         #region Delegate Declarations
         public delegate void SetupWindowDelegate(Size size, Point location, MainForm parent);
-        public delegate void SetQueryDelegate(String name, String shortcut, String userString);
+        public delegate void SetShortcutDelegate(String name, String shortcut, String userString);
         public delegate void SetGadgetDelegate(StartGadget gadget, String shortcut, String userString);
         #endregion
     }
