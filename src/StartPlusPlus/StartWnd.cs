@@ -225,8 +225,7 @@ namespace StartPlusPlus
                 }
             }
 
-            // Keys.Next is the Page Down key, and Keys.Prior is Page Up.
-            if ((key == Keys.Next) && (sType == StartletType.Gadget))
+            if ((key == Keys.PageDown) && (sType == StartletType.Gadget))
             {
                 // Page down, scroll page down.
                 if (webBrowser1.Visible && !webBrowser1.IsBusy &&
@@ -240,7 +239,7 @@ namespace StartPlusPlus
                     }
                 }
             }
-            if ((key == Keys.Prior) && (sType == StartletType.Gadget))
+            if ((key == Keys.PageUp) && (sType == StartletType.Gadget))
             {
                 // Page up, scroll page up.
                 if (webBrowser1.Visible && !webBrowser1.IsBusy &&
