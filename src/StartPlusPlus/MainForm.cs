@@ -340,9 +340,7 @@ internal class Utils
 		int i = userText.IndexOf(' ');
 		if (i > 0)
 		{
-			string alias = userText.Substring(0, userText.IndexOf(' '));
 			userText = userText.Substring(i + 1);
-
 		}
 		else
 		{
@@ -548,7 +546,7 @@ internal class Utils
         {
             try
             {
-                STARTUPINFO startupInfo = new STARTUPINFO { };
+                STARTUPINFO startupInfo;
 
                 Utils.GetStartupInfo(out startupInfo);
 
@@ -762,14 +760,11 @@ public class SearchAction
 
 
 			StringBuilder sb = new StringBuilder();
-			string columns = ScriptColumns;
-			DataTable dt = GetTable(query, columns);
+			DataTable dt = GetTable(query, ScriptColumns);
 			sb.AppendLine("var ResultCount = " + dt.Rows.Count.ToString() + ";");
 			sb.AppendLine("var StartPath = \"" + Utils.SettingsDirectory.Replace(@"\", @"\\") + "\";");
-			string allArgs2 = allArgs.Replace(@"\", @"\\");
-			sb.AppendLine("var UserQuery = \"" + allArgs2.Replace(@"""", @"\""") + "\";");
-			string fullQuery = query.Replace(@"\", @"\\");
-			sb.AppendLine("var FullQuery = \"" + fullQuery.Replace(@"""", @"\""") + "\";");
+			sb.AppendLine("var UserQuery = \"" + allArgs.Replace(@"\", @"\\").Replace(@"""", @"\""") + "\";");
+			sb.AppendLine("var FullQuery = \"" + query.Replace(@"\", @"\\").Replace(@"""", @"\""") + "\";");
 
 
 			foreach (DataColumn col in dt.Columns)
