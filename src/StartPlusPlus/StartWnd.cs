@@ -696,11 +696,9 @@ namespace StartPlusPlus
                     using (Process curProcess = Process.GetCurrentProcess())
                     using (ProcessModule curModule = curProcess.MainModule)
                     {
-                        {
-                            // Thread id 0 with WH_MOUSE_LL installs a hook for the whole desktop.
-                            // The hook exists only while this window is visible.
-                            hookHandleMouse = ShellAPI.SetWindowsHookEx(ShellAPI.HookType.WH_MOUSE_LL, mouseHookDelegate, ShellAPI.GetModuleHandle(curModule.ModuleName), 0);
-                        }
+                        // Thread id 0 with WH_MOUSE_LL installs a hook for the whole desktop.
+                        // The hook exists only while this window is visible.
+                        hookHandleMouse = ShellAPI.SetWindowsHookEx(ShellAPI.HookType.WH_MOUSE_LL, mouseHookDelegate, ShellAPI.GetModuleHandle(curModule.ModuleName), 0);
                     }
 
                 }
